@@ -1,0 +1,90 @@
+using UnityEngine;
+
+public class EntranceMaker : MonoBehaviour
+{
+    /// <summary>
+    /// Counter: +1 for each entrance touched, -1 for each foreign wall; valid while it is 0 or
+    /// more, attached when it is exactly 1.
+    /// </summary>
+    private int isValid = 0;
+
+    public bool isWall = false;
+
+    void OnTriggerEnter2D(Collider2D other)
+    {
+        if (!isWall)
+        {
+            // Walls belonging to the same room are removed to cut an opening instead of being
+            // counted.
+            if(SameParent(other) && other.tag == "walls")
+            {
+                Destroy(other.gameObject);
+                return;
+            }
+
+            if (other.gameObject.tag == "entrance")
+            {
+                isValid++;
+                return;
+            }
+
+            if (other.gameObject.tag == "walls")
+            {
+                isValid--;
+                return;
+            }
+        }
+        else
+        {
+            if (other.gameObject.tag == "entrance")
+            {
+                isValid--;
+                return;
+            }
+        }
+
+    }
+
+    void OnTriggerExit2D(Collider2D other)
+    {
+        // Exits from same-room objects fall into the else branch below, so the counts are not
+        // mirrored exactly with the enters.
+        if (!isWall && !SameParent(other))
+        {
+            if (other.gameObject.tag == "entrance")
+            {
+                isValid--;
+                return;
+            }
+
+            if (other.gameObject.tag == "walls")
+            {
+                isValid++;
+                return;
+            }
+        }
+        else
+        {
+            if (other.gameObject.tag == "entrance")
+            {
+                isValid++;
+                return;
+            }
+        }
+    }
+
+    public bool IsValid()
+    {
+        return isValid >= 0;
+    }
+
+    public bool IsAttatchedToEntrance()
+    {
+        return isValid == 1;
+    }
+
+    private bool SameParent(Collider2D other)
+    {
+        return other.transform.parent && other.transform.parent.parent && other.transform.parent.parent == gameObject.transform.parent.parent;
+    }
+}
