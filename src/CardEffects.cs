@@ -65,6 +65,11 @@ public class CardEffects : MonoBehaviour
         }
     }
 
+    public GameObject[] GetEffects()
+    {
+        return effectReference;
+    }
+
     public bool AllEffectUsed()
     {
         bool allSet = true;
