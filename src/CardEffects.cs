@@ -35,6 +35,7 @@ public class CardEffects : MonoBehaviour
                 i--;
                 continue;
             }
+            include[tempInclude] = true;
             effectReference[i] = Instantiate(effects[tempInclude], transform, false);
             effectReference[i].transform.localScale = new Vector3(effectScale, effectScale, effectScale);
             // Effects stack downward, 50 units apart.

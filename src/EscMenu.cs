@@ -1,3 +1,4 @@
+using Unity.Netcode;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -28,6 +29,13 @@ public class EscMenu : MonoBehaviour
             }
         }
             
+    }
+
+    public void BackToMain()
+    {
+        NetworkManager.Singleton.Shutdown();
+        backToMain.SetActive(false);
+        SceneManager.LoadScene("MainMenu");
     }
 
 }

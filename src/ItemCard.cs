@@ -45,7 +45,7 @@ public class ItemCard : NetworkBehaviour
                 transform.Find("Layout").GetChild(i).gameObject.SetActive(false);
             }
         }
-        Destroy(itemList[itemIndex].transform.Find("item count"));
+        Destroy(itemList[itemIndex].transform.Find("item count").gameObject);
     }
 
     [ClientRpc]

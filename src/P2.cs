@@ -155,12 +155,12 @@ public class P2 : NetworkBehaviour
     
     void OnTriggerEnter2D(Collider2D other)
     {
-        if(masterManager.IsDM())return;
-        if(!masterManager.GetIsPlayerTurn())return;
         if(other.tag == "room")
         {
             winCondition++;
         }
+        if(masterManager.IsDM())return;
+        if(!masterManager.GetIsPlayerTurn())return;
         
         if(other.tag == "bleed")
         {
@@ -185,7 +185,6 @@ public class P2 : NetworkBehaviour
 
     void OnTriggerExit2D(Collider2D other)
     {
-        if(!masterManager.GetIsPlayerTurn())return;
         if(other.tag == "room")
         {
             winCondition--;
