@@ -25,14 +25,20 @@ public static class Play
         Find<MainMenu>("Menu").Host();
         Host.Frame();
         NetworkManager.Singleton.ConnectRemoteClient();
+        SeedNextDraw(2, seat == "dm" ? 0 : 1);
+        Host.Frames(3);
+    }
+
+    /// <summary>Seeds the engine's random numbers so that the next Random.Range(0, range) gives draw.</summary>
+    public static void SeedNextDraw(int range, int draw)
+    {
         int seed = 0;
         do
         {
             Random.InitState(++seed);
         }
-        while (Random.Range(0, 2) != (seat == "dm" ? 0 : 1));
+        while (Random.Range(0, range) != draw);
         Random.InitState(seed);
-        Host.Frames(3);
     }
 
     public static void Tap(KeyCode key)
