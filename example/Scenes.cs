@@ -187,7 +187,7 @@ public static class Scenes
         GameObject deck = Make("DM", canvas, 0, -400);
         deck.AddComponent<NetworkObject>();
         CardDeckController controller = deck.AddComponent<CardDeckController>();
-        controller.numberOfCards = 3;
+        controller.numberOfCards = 4;
         controller.cards = card;
         controller.waitingScreen = waiting;
         deck.AddComponent<DungeonMasterControls>();
