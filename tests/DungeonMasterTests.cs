@@ -167,4 +167,29 @@ public class DungeonMasterTests
         Host.Frame();
         Assert.Null(Table.OnHand);
     }
+
+    [Fact]
+    public void TheScrollWheelZoomsWithinItsBoundsAndRightDragPans()
+    {
+        Play.ToGame("dm");
+        Camera camera = Camera.main;
+        Input.SetAxis("Mouse ScrollWheel", 1f);
+        Host.Frame();
+        Assert.Equal(4f, camera.orthographicSize, 3);
+        Host.Frames(10);
+        Assert.Equal(0.5f, camera.orthographicSize, 3);
+        Input.SetAxis("Mouse ScrollWheel", -3f);
+        Host.Frames(3);
+        Assert.Equal(6.5f, camera.orthographicSize, 3);
+        Input.SetAxis("Mouse ScrollWheel", 0f);
+
+        Input.SetAxis("Mouse X", 1f);
+        Input.SetAxis("Mouse Y", -1f);
+        Input.SetMouseButton(1, true);
+        Host.Frame();
+        Assert.Equal(new Vector3(-10f * 6.5f / 60f, 10f * 6.5f / 60f, -10f), camera.transform.position);
+        Input.SetMouseButton(1, false);
+        Host.Frame();
+        Assert.Equal(-10f * 6.5f / 60f, camera.transform.position.x, 4);
+    }
 }
