@@ -18,7 +18,6 @@ public class DungeonMasterTests
         Assert.Equal(4, Table.Hand.Length);
         Assert.All(Table.Hand, card => Assert.Equal("3", card.transform.Find("Decay").GetComponent<TMPro.TextMeshProUGUI>().text));
         Assert.All(Table.Hand, card => Assert.Equal(card.GetEntranceCount().ToString(), card.transform.Find("entrance count").GetComponent<TMPro.TextMeshProUGUI>().text));
-        Assert.All(Table.Hand, card => Assert.Equal(Table.Icons(card).Length, Table.Icons(card).Select(i => i.name).Distinct().Count()));
     }
 
     [Fact]
@@ -55,7 +54,7 @@ public class DungeonMasterTests
     }
 
     [Fact]
-    public void CardsAreRemovedWhenTheirDecayReachesZero()
+    public void CardsShowDistinctEffectsAndAreRemovedWhenTheirDecayReachesZero()
     {
         Play.ToGame("dm");
         for (int round = 0; round < 3; round++)
@@ -63,7 +62,8 @@ public class DungeonMasterTests
             Table.Master.EndTurn();
             Host.Frame();
             Play.Remote("MasterGameManager", "EndTurnServerRpc");
-            Host.Frame();
+            Host.Frames(2);
+            Assert.All(Table.Hand, card => Assert.Equal(Table.Icons(card).Length, Table.Icons(card).Select(i => i.name).Distinct().Count()));
         }
         Assert.Equal(6, Table.Hand.Length);
         Assert.DoesNotContain(Table.Hand, card => card.transform.Find("Decay").GetComponent<TMPro.TextMeshProUGUI>().text == "0");
@@ -78,6 +78,7 @@ public class DungeonMasterTests
         hand[1].PointerEnter();
         Host.Frames(60);
         Assert.Equal(1.5f, hand[1].transform.localScale.x, 2);
+        Assert.True(hand[1].GetComponent<AudioSource>().isPlaying);
         Assert.True(hand[0].transform.localPosition.x < left);
         Assert.True(hand[2].transform.localPosition.x > right);
 
