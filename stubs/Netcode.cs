@@ -84,14 +84,7 @@ namespace Unity.Netcode
             MethodInfo method = target.GetType().GetMethod(rpcName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             if (method == null || !(method.IsDefined(typeof(ServerRpcAttribute)) || method.IsDefined(typeof(ClientRpcAttribute))))
                 throw new InvalidOperationException(rpcName + " is not an RPC");
-            try
-            {
-                method.Invoke(target, args);
-            }
-            catch (TargetInvocationException e)
-            {
-                Console.WriteLine(e.InnerException);
-            }
+            Host.Invoke(method, target, args);
         }
     }
 
