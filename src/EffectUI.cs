@@ -21,6 +21,7 @@ public class EffectUI : MonoBehaviour
     private bool resetToggle= false;
     private bool startLatch = false;
     private Vector3 latchPosition;
+    private Vector3 toPosition;
 
     private int latchIndex = -1;
     private int effectType;
@@ -53,7 +54,6 @@ public class EffectUI : MonoBehaviour
         resetToggle = false;
         startLatch = false;
         gameObject.GetComponent<UnityEngine.UI.Image>().raycastTarget = true;
-        Vector3 toPosition = new Vector3();
         // The first frame only: detaches to the high ancestor so the scale and motion no longer
         // follow the tilted card.
         if (currentDeg == 0f)
@@ -98,9 +98,7 @@ public class EffectUI : MonoBehaviour
         {
             currentDeg -= speed;
             float newPos = Mathf.Sin(Mathf.Deg2Rad * currentDeg);
-            // targetLocalPosition is scaled by the sine and added to the origin rather than
-            // interpolated from it.
-            transform.localPosition = originalLocalPosition + newPos * targetLocalPosition;
+            transform.localPosition = originalLocalPosition + newPos * (targetLocalPosition - originalLocalPosition);
             float newScale = originalLocalScale + newPos * (targetScale - originalLocalScale);
             transform.localScale = new Vector3(newScale, newScale, newScale);
         }

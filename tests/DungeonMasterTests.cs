@@ -95,8 +95,12 @@ public class DungeonMasterTests
     {
         Play.ToGame("dm");
         Card card = Table.Hand.First(c => Table.Icons(c).Length > 0);
+        Transform icon = Table.Icons(card).Last().transform;
+        Vector3 from = icon.position;
         card.PointerClick();
-        Host.Frames(91);
+        Host.Frames(2);
+        Assert.True((icon.position - from).magnitude < 50, icon.position.ToString());
+        Host.Frames(89);
         Assert.NotNull(GameObject.Find("panel"));
         Assert.All(Table.Icons(card), icon => Assert.Equal("Canvas", icon.transform.parent.name));
 
@@ -108,8 +112,11 @@ public class DungeonMasterTests
         Table.Build();
         Assert.Null(Table.OnHand);
 
+        from = icon.position;
         Play.Find<RoomBuilderController>("RoomBuilder").Cancel();
-        Host.Frames(91);
+        Host.Frame();
+        Assert.True((icon.position - from).magnitude < 20, icon.position.ToString());
+        Host.Frames(90);
         Assert.Null(GameObject.Find("panel"));
         Assert.DoesNotContain(entrances, e => e.IsActive());
         Assert.All(Table.Icons(card), icon => Assert.Equal("Effects", icon.transform.parent.name));
