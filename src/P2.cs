@@ -242,9 +242,9 @@ public class P2 : NetworkBehaviour
     {
         canMove = masterManager.GetIsPlayerTurn();
         waitingScreen.SetActive(!canMove);
-        if(masterManager.IsDM() && !masterManager.GetIsPlayerTurn())
+        if(masterManager.IsDM())
         {
-            canMove = true;
+            canMove = !masterManager.GetIsPlayerTurn();
         }
         if(canMove)
         {

@@ -109,6 +109,27 @@ public class HeroTests
     }
 
     [Fact]
+    public void OnTheDmsHostAStepInsideDoesNotWinAndBleedIsTakenOnceARound()
+    {
+        Play.ToGame("dm");
+        Table.Master.EndTurn();
+        Host.Frame();
+        Play.Remote("Player 2", "BleedServerRpc", (short)1);
+        string log = Table.Captured(() =>
+        {
+            Play.Remote("Player 2", "RequestMoveServerRpc", Vector2.up);
+            Host.Frames(30);
+        });
+        Assert.DoesNotContain("Hero Wins", log);
+        Assert.Equal(new Vector3(0, 0.5f), HeroAt);
+        Play.Remote("MasterGameManager", "EndTurnServerRpc");
+        Host.Frame();
+        Table.Master.EndTurn();
+        Host.Frame();
+        Assert.Equal("90    100", Play.Text("energy"));
+    }
+
+    [Fact]
     public void BleedPoisonAndSleepAreConsumedShownAndTakeHold()
     {
         Table.HeroTurn(new[] { 0, 0, 1, 2 });
