@@ -47,9 +47,8 @@ public class EntranceMaker : MonoBehaviour
 
     void OnTriggerExit2D(Collider2D other)
     {
-        // Exits from same-room objects fall into the else branch below, so the counts are not
-        // mirrored exactly with the enters.
-        if (!isWall && !SameParent(other))
+        // Same-room walls are removed on enter rather than counted, so their exits are not counted.
+        if (!isWall && !(SameParent(other) && other.tag == "walls"))
         {
             if (other.gameObject.tag == "entrance")
             {

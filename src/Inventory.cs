@@ -88,9 +88,7 @@ public class Inventory : MonoBehaviour
         int index = 0;
         foreach (GameObject item in inventory)
         {
-            // The condition checks the added item, not the loop item, so every slot is laid out at
-            // 100-unit steps whenever that item is enabled.
-            if (inventory[itemIndex].GetComponent<ItemUI>().enabled)
+            if (item.GetComponent<Image>().enabled)
             {
                 item.transform.localPosition = new Vector2(index * spacing, 0);
                 index++;
@@ -101,7 +99,7 @@ public class Inventory : MonoBehaviour
     public void RemoveItem(int itemIndex)
     {
         int stack = int.Parse(inventory[itemIndex].transform.Find("item count").GetComponent<TextMeshProUGUI>().text) - 1;
-        // At zero the slot is hidden but stays in the layout, and the count text still shows the
+        // At zero the slot is hidden and leaves the layout, and the count text still shows the
         // new value.
         if (stack <= 0)
         {
@@ -113,7 +111,7 @@ public class Inventory : MonoBehaviour
         int index = 0;
         foreach (GameObject item in inventory)
         {
-            if (inventory[itemIndex].GetComponent<ItemUI>().enabled)
+            if (item.GetComponent<Image>().enabled)
             {
                 item.transform.localPosition = new Vector2(index * spacing, 0);
                 index++;

@@ -15,8 +15,8 @@ public class ItemUI : MonoBehaviour
 
     public void Hide()
     {
-        // Only the visuals are disabled. The component itself stays enabled, which is what
-        // Inventory checks.
+        // Only the visuals are disabled. The component itself stays enabled, and Inventory lays
+        // out the slots whose image is shown.
         GetComponent<Image>().enabled = false;
         transform.Find("item count").GetComponent<TextMeshProUGUI>().enabled = false;
     }

@@ -250,7 +250,7 @@ public class MasterGameManager : NetworkBehaviour
 
     {
 
-        return NetworkManager.Singleton.LocalClientId == 1;
+        return NetworkManager.Singleton.LocalClientId == heroClientId;
 
     }
 
