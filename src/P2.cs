@@ -272,7 +272,7 @@ public class P2 : NetworkBehaviour
     [ClientRpc]
     private void BleedClientRpc(short amount)
     {
-        bleedStacks += amount;
+        bleedStacks = Mathf.Max(0, bleedStacks + amount);
         heroUI.SetEnergy(energy,maxEnergy);
     }
 
@@ -285,7 +285,7 @@ public class P2 : NetworkBehaviour
     [ClientRpc]
     private void PoisionClientRpc(short amount)
     {
-        poisonStacks += amount;
+        poisonStacks = Mathf.Max(0, poisonStacks + amount);
 
         maxEnergy = defaultMaxEnergy - (poisonAmount * poisonStacks);
 

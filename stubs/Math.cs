@@ -126,5 +126,6 @@ namespace UnityEngine
 
         public static float Sin(float radians) => (float)Math.Sin(radians);
         public static float Round(float value) => (float)Math.Round(value, MidpointRounding.ToEven);
+        public static int Max(int a, int b) => Math.Max(a, b);
     }
 }

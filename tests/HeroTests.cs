@@ -208,4 +208,17 @@ public class HeroTests
         Host.Frame();
         Assert.Equal("80    100", Play.Text("energy"));
     }
+
+    [Fact]
+    public void ABleedPotionWithNoBleedToCureGivesNoEnergyAtTurnStart()
+    {
+        Inventory bag = PickUpItem(1, new[] { 3, -1, -1, -1 });
+        bag.UseItem();
+        Host.Frame();
+        Table.Master.EndTurn();
+        Host.Frame();
+        Play.Remote("MasterGameManager", "EndTurnServerRpc");
+        Host.Frame();
+        Assert.Equal("80    100", Play.Text("energy"));
+    }
 }
