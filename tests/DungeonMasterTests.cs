@@ -95,11 +95,11 @@ public class DungeonMasterTests
     {
         Play.ToGame("dm");
         Card card = Table.Hand.First(c => Table.Icons(c).Length > 0);
-        Transform icon = Table.Icons(card).Last().transform;
-        Vector3 from = icon.position;
+        Transform movedIcon = Table.Icons(card).Last().transform;
+        Vector3 from = movedIcon.position;
         card.PointerClick();
         Host.Frames(2);
-        Assert.True((icon.position - from).magnitude < 50, icon.position.ToString());
+        Assert.True((movedIcon.position - from).magnitude < 50, movedIcon.position.ToString());
         Host.Frames(89);
         Assert.NotNull(GameObject.Find("panel"));
         Assert.All(Table.Icons(card), icon => Assert.Equal("Canvas", icon.transform.parent.name));
@@ -112,10 +112,10 @@ public class DungeonMasterTests
         Table.Build();
         Assert.Null(Table.OnHand);
 
-        from = icon.position;
+        from = movedIcon.position;
         Play.Find<RoomBuilderController>("RoomBuilder").Cancel();
         Host.Frame();
-        Assert.True((icon.position - from).magnitude < 20, icon.position.ToString());
+        Assert.True((movedIcon.position - from).magnitude < 20, movedIcon.position.ToString());
         Host.Frames(90);
         Assert.Null(GameObject.Find("panel"));
         Assert.DoesNotContain(entrances, e => e.IsActive());
