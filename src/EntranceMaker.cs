@@ -6,7 +6,7 @@ public class EntranceMaker : MonoBehaviour
     /// Counter: +1 for each entrance touched, -1 for each foreign wall; valid while it is 0 or
     /// more, attached when it is exactly 1.
     /// </summary>
-    private int isValid = 0;
+    private int contactCount = 0;
 
     public bool isWall = false;
 
@@ -24,13 +24,13 @@ public class EntranceMaker : MonoBehaviour
 
             if (other.gameObject.tag == "entrance")
             {
-                isValid++;
+                contactCount++;
                 return;
             }
 
             if (other.gameObject.tag == "walls")
             {
-                isValid--;
+                contactCount--;
                 return;
             }
         }
@@ -38,7 +38,7 @@ public class EntranceMaker : MonoBehaviour
         {
             if (other.gameObject.tag == "entrance")
             {
-                isValid--;
+                contactCount--;
                 return;
             }
         }
@@ -52,13 +52,13 @@ public class EntranceMaker : MonoBehaviour
         {
             if (other.gameObject.tag == "entrance")
             {
-                isValid--;
+                contactCount--;
                 return;
             }
 
             if (other.gameObject.tag == "walls")
             {
-                isValid++;
+                contactCount++;
                 return;
             }
         }
@@ -66,7 +66,7 @@ public class EntranceMaker : MonoBehaviour
         {
             if (other.gameObject.tag == "entrance")
             {
-                isValid++;
+                contactCount++;
                 return;
             }
         }
@@ -74,12 +74,12 @@ public class EntranceMaker : MonoBehaviour
 
     public bool IsValid()
     {
-        return isValid >= 0;
+        return contactCount >= 0;
     }
 
     public bool IsAttatchedToEntrance()
     {
-        return isValid == 1;
+        return contactCount == 1;
     }
 
     private bool SameParent(Collider2D other)
