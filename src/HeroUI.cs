@@ -47,7 +47,7 @@ public class HeroUI : NetworkBehaviour
         transform.Find("energy").gameObject.GetComponent<TextMeshProUGUI>().SetText(energy.ToString()+ "    " + maxEnergy.ToString());
         // If maxEnergy is 0 the division gives infinity or NaN, and the bar scale becomes invalid.
         // Energy 5 of 20 with an original scale of 4 gives 1.
-        transform.Find("bar").localScale = new Vector3((float)energy / (float)maxEnergy * originalScale, transform.Find("bar").localScale.y, 0);
+        transform.Find("bar").localScale = new Vector3((float)energy / maxEnergy * originalScale, transform.Find("bar").localScale.y, 0);
     }
 
     [ServerRpc(RequireOwnership = false)]
@@ -76,11 +76,11 @@ public class HeroUI : NetworkBehaviour
         // Active icons are packed left to right at 70-unit steps, so the third visible icon sits
         // at x = 140.
         int index = 0;
-        foreach (GameObject i in effectsArray)
+        foreach (GameObject effect in effectsArray)
         {
-            if (i.activeSelf)
+            if (effect.activeSelf)
             {
-                i.transform.localPosition = new Vector2(index * effectSpacing, 0);
+                effect.transform.localPosition = new Vector2(index * effectSpacing, 0);
                 index++;
             }
         }
@@ -110,11 +110,11 @@ public class HeroUI : NetworkBehaviour
         }
 
         int index = 0;
-        foreach (GameObject i in effectsArray)
+        foreach (GameObject effect in effectsArray)
         {
-            if (i.activeSelf)
+            if (effect.activeSelf)
             {
-                i.transform.localPosition = new Vector2(index * effectSpacing, 0);
+                effect.transform.localPosition = new Vector2(index * effectSpacing, 0);
                 index++;
             }
         }
