@@ -91,8 +91,7 @@ public class P2 : NetworkBehaviour
     {
         currentMoveAmount = moveCount;
         ShowMoveCount();
-        Vector2 direction = new Vector2();
-        direction = newPosition - (Vector2) transform.position;
+        Vector2 direction = newPosition - (Vector2) transform.position;
         direction = direction.normalized;
         transform.position = newPosition;
 
